@@ -328,9 +328,11 @@ public class UIManager : MonoBehaviour
     }
     public void openRatePanel()
     {
+        setActivePanel(panels.pnl_rate, true);
     }
     public void closeRatePanel()
     {
+        setActivePanel(panels.pnl_rate, false);
     }
     public void openEndGamePanel()
     {
