@@ -65,6 +65,7 @@ namespace UnityEngine
         public static int GetInt(string key, int defaultValue) { return Values().TryGetValue(key, out string v) ? int.Parse(v) : defaultValue; }
         public static void SetInt(string key, int value) { Write(key, value.ToString()); }
         public static string GetString(string key, string defaultValue) { return Values().TryGetValue(key, out string v) ? v : defaultValue; }
+        public static void SetString(string key, string value) { Write(key, value); }
 
         public static void DeleteAll()
         {
