@@ -119,6 +119,7 @@ public class Host
         {
             "level " + SaveLoadManager.getLevel() + " from level file " + level.levelNumber,
             "obstacles: " + string.Join(", ", new[] { "Friend", "Enemy", "Neutral" }.Select(t => live.Count(o => o.CompareTag(t)) + " " + t)),
+            "by row: " + string.Join(", ", live.GroupBy(o => o.name).Select(r => r.Key + " " + string.Concat(r.Select(o => o.tag[0])))),
             "open panels: " + string.Join(", ", panels.Where(Open).Select(o => o.name)),
             "stage: " + ui.txts.txt_welcome.text + "; bar from " + ui.txts.txt_lvlStart.text + " to " + ui.txts.txt_lvlEnd.text
                 + ", filled " + ui.imgs.img_bar.fillAmount.ToString("0.00", CultureInfo.InvariantCulture),
