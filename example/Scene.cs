@@ -38,7 +38,7 @@ public class Scene
         return Show(Node(name, parent).AddComponent<Image>(), shown);
     }
 
-    static T Selectable<T>(T s, bool shown, bool label) where T : Selectable
+    static T Control<T>(T s, bool shown, bool label) where T : Selectable
     {
         s.image = Show(s.gameObject.AddComponent<Image>(), shown);
         s.interactable = s.enabled = shown;
@@ -48,7 +48,7 @@ public class Scene
 
     static Button Btn(string name, Transform parent, bool shown, Action onClick)
     {
-        Button b = Selectable(Node(name, parent).AddComponent<Button>(), shown, true);
+        Button b = Control(Node(name, parent).AddComponent<Button>(), shown, true);
         if (onClick != null) b.onClick.AddListener(onClick);
         return b;
     }
@@ -127,7 +127,7 @@ public class Scene
         Transform menu = (ui.panels.pnl_menu = Panel("pnl_menu", canvas, false)).transform;
         Transform menuButtons = Node("menuButtons", menu).transform;
         // The music icon is the music button's first child, as UIManager.OnMusic reads it.
-        Button music = Selectable(Node("btn_music", menuButtons).AddComponent<Button>(), false, false);
+        Button music = Control(Node("btn_music", menuButtons).AddComponent<Button>(), false, false);
         music.onClick.AddListener(ui.OnMusic);
         Picture("icon_music", music.transform, false).sprite = ui.MusicIcon[0];
         Label("label", music.transform, false);
@@ -143,7 +143,7 @@ public class Scene
         ui.fpsIndicator.SetActive(false);
 
         Transform settings = (ui.panels.pnl_settings = Panel("pnl_settings", canvas, false)).transform;
-        Slider vibration = ui.slds.sld_vibration = Selectable(Node("sld_vibration", settings).AddComponent<Slider>(), false, true);
+        Slider vibration = ui.slds.sld_vibration = Control(Node("sld_vibration", settings).AddComponent<Slider>(), false, true);
         vibration.onValueChanged.AddListener(v => ui.toggleVibration(vibration));
         ui.imgs.img_vibrationLine = Picture("img_vibrationLine", settings, false);
         ui.imgs.img_vibrationLine.gameObject.SetActive(false);
@@ -170,7 +170,7 @@ public class Scene
         ui.txts.txt_review = Label("txt_review", rate, false);
         ui.btns.btn_rate = Btn("btn_rate", rate, false, null);
         ui.btns.btn_submit = Btn("btn_submit", rate, false, null);
-        ui.inps.inp_review = Selectable(Node("inp_review", rate).AddComponent<InputField>(), false, false);
+        ui.inps.inp_review = Control(Node("inp_review", rate).AddComponent<InputField>(), false, false);
         ui.inps.inp_review.placeholder = Label("placeholder", ui.inps.inp_review.transform, false);
         for (int star = 1; star <= 5; star++)
         {

@@ -41,7 +41,7 @@ namespace UnityEngine
     /// <summary>Settings kept in a file of key=value lines, so they survive a restart.</summary>
     public static class PlayerPrefs
     {
-        public static string path = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt");
+        static readonly string path = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.txt");
         static Dictionary<string, string> values;
 
         static Dictionary<string, string> Values()

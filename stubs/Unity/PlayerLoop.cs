@@ -146,7 +146,12 @@ namespace UnityEngine
 
         static bool Ready(Coroutine c)
         {
-            if (c.owner.destroyed) return false;
+            // A coroutine ends with its owner.
+            if (c.owner.destroyed)
+            {
+                c.done = true;
+                return false;
+            }
             if (c.waitingFor is WaitForSeconds) return Time.time >= c.resumeAt;
             if (c.waitingFor is WaitForSecondsRealtime) return Time.unscaledTime >= c.resumeAt;
             if (c.waitingFor is WWW www) www.Wait();
