@@ -7,5 +7,5 @@ dotnet build example -nologo -v q >/dev/null && dotnet build stubs/StatsServer -
 dotnet run --no-build --project stubs/StatsServer -- stubs/StatsServer/stats.txt "$port" >/dev/null &
 server=$!
 trap 'kill $server' EXIT
-until (exec 3<>/dev/tcp/127.0.0.1/"$port") 2>/dev/null; do sleep 0.1; done
+for _ in $(seq 100); do (exec 3<>/dev/tcp/127.0.0.1/"$port") 2>/dev/null && break; sleep 0.1; done
 http_proxy=http://127.0.0.1:$port dotnet run --no-build --project example
