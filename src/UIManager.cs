@@ -249,13 +249,15 @@ public class UIManager : MonoBehaviour
         {
             txts.successRate.gameObject.SetActive(true);
             string[] numbers = www.text.Split('|');
-            // Rate is first ÷ second × 100, truncated and capped at 100. For example, "37|120"
-            // gives 30.83, shown as 30%.
-            int rate = (int)((float.Parse(numbers[0]) / (float.Parse(numbers[1]))) * 100f);
+            // Rate is first ÷ second × 100, truncated and capped at 100, or 0 when the second is 0.
+            // For example, "37|120" gives 30.83, shown as 30%.
+            float attempts = float.Parse(numbers[1]);
+            int rate = attempts > 0 ? (int)((float.Parse(numbers[0]) / attempts) * 100f) : 0;
             if (rate > 100)
                 rate = 100;
             txts.successRate.text = rate + "%";
         }
+        www.Dispose();
     }
     /// <summary>
     /// Enters slow motion, then fades the flash to transparent grey. After the fade it hides the

@@ -63,6 +63,8 @@ namespace UnityEngine
         public bool isDone { get { return request.IsCompleted; } }
         public string text { get { return isDone ? request.Result : string.Empty; } }
         internal void Wait() { request.Wait(); }
+        // The stand-in holds no native buffers; the HTTP client is released when the answer comes.
+        public void Dispose() { }
     }
 
     /// <summary>
