@@ -31,7 +31,12 @@ public class Host
         return scene.level.allObstacles.Where(o => o != null && o.name == row);
     }
 
-    static bool Open(GameObject panel)
+    public List<GameObject> Live()
+    {
+        return scene.level.allObstacles.Where(o => o != null).ToList();
+    }
+
+    public static bool Open(GameObject panel)
     {
         return panel.GetComponent<Image>().enabled;
     }
@@ -112,7 +117,7 @@ public class Host
     {
         UIManager ui = scene.ui;
         LevelGenerator level = scene.level;
-        List<GameObject> live = level.allObstacles.Where(o => o != null).ToList();
+        List<GameObject> live = Live();
         UIManager.Panels p = ui.panels;
         GameObject[] panels = { p.pnl_menu, p.pnl_inGame, p.pnl_settings, p.pnl_continue, p.pnl_restart, p.pnl_gameEnd, p.pnl_rate };
         List<string> lines = new List<string>

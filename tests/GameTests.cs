@@ -39,16 +39,6 @@ static class Game
         return printed.ToString();
     }
 
-    public static List<GameObject> Live(Host host)
-    {
-        return host.scene.level.allObstacles.Where(o => o != null).ToList();
-    }
-
-    public static bool Open(GameObject panel)
-    {
-        return panel.GetComponent<Image>().enabled;
-    }
-
     public static void Do(this Host host, params string[] commands)
     {
         foreach (string c in commands) host.Do(c);
@@ -64,7 +54,7 @@ public class LevelTests
         UIManager ui = host.scene.ui;
         LevelGenerator level = host.scene.level;
         Assert.Equal("1", level.levelNumber);
-        Assert.Equal(new[] { 9, 7, 4 }, new[] { "Friend", "Enemy", "Neutral" }.Select(t => Game.Live(host).Count(o => o.CompareTag(t))));
+        Assert.Equal(new[] { 9, 7, 4 }, new[] { "Friend", "Enemy", "Neutral" }.Select(t => host.Live().Count(o => o.CompareTag(t))));
         Assert.Equal(UIManager.max_Y + 1, level.finishLine.transform.position.y, 3);
         Assert.True(ui.txts.line75.gameObject.activeSelf && ui.txts.line50.gameObject.activeSelf && ui.txts.line25.gameObject.activeSelf);
         Assert.True(ui.txts.line75.transform.position.y > ui.txts.line50.transform.position.y);
@@ -72,7 +62,7 @@ public class LevelTests
         Assert.Equal(level.materials[2].color, host.scene.player.GetComponent<MeshRenderer>().material.color);
         Assert.Equal(new[] { "1", "2", LocalizationManager.Stage + 1, "1" },
             new[] { ui.txts.txt_lvlStart.text, ui.txts.txt_lvlEnd.text, ui.txts.txt_welcome.text, ui.txts.txt_csvCode.text });
-        Assert.True(Game.Open(ui.panels.pnl_menu));
+        Assert.True(Host.Open(ui.panels.pnl_menu));
     }
 
     [Fact]
@@ -93,7 +83,7 @@ public class LevelTests
     {
         Host host = Game.Start(() => PlayerPrefs.SetString("levelOrder", "99"));
         Assert.InRange(int.Parse(host.scene.level.levelNumber), 700, 849);
-        Assert.Equal(6, Game.Live(host).Count);
+        Assert.Equal(6, host.Live().Count);
     }
 
     [Fact]
@@ -103,8 +93,8 @@ public class LevelTests
         File.Copy(Path.Combine(Resources.root, "Level", "_750.csv"), own);
         try
         {
-            Assert.Equal(6, Game.Live(Game.Start()).Count);
-            Assert.Equal(20, Game.Live(Game.Start(() => PlayerPrefs.SetInt("highEndDevice", 1))).Count);
+            Assert.Equal(6, Game.Start().Live().Count);
+            Assert.Equal(20, Game.Start(() => PlayerPrefs.SetInt("highEndDevice", 1)).Live().Count);
         }
         finally
         {
@@ -123,7 +113,7 @@ public class RunTests
         Assert.Equal(0f, host.scene.ui.imgs.img_bar.fillAmount);
         host.Do("swipe", "climb 6", "wait 0.5");
         Assert.Equal(6 / UIManager.max_Y, host.scene.ui.imgs.img_bar.fillAmount, 3);
-        Assert.False(Game.Open(host.scene.ui.panels.pnl_menu));
+        Assert.False(Host.Open(host.scene.ui.panels.pnl_menu));
     }
 
     [Fact]
@@ -132,12 +122,12 @@ public class RunTests
         Host host = Game.Start();
         UIManager ui = host.scene.ui;
         host.Do("swipe", "climb 10", "hit 6", "wait 2");
-        Assert.True(Game.Open(ui.panels.pnl_continue));
+        Assert.True(Host.Open(ui.panels.pnl_continue));
         Assert.Equal(0.2f, Time.timeScale);
         host.Do("wait 10");
         Assert.Equal("0", ui.txts.txt_timer.text);
-        Assert.False(Game.Open(ui.panels.pnl_continue));
-        Assert.Equal(20, Game.Live(host).Count);
+        Assert.False(Host.Open(ui.panels.pnl_continue));
+        Assert.Equal(20, host.Live().Count);
         Assert.Equal(0f, ui.imgs.img_bar.fillAmount);
         Assert.Equal(0f, host.scene.player.transform.position.y);
         Assert.Equal(1f, Time.timeScale);
@@ -149,14 +139,14 @@ public class RunTests
         Host host = Game.Start();
         float fillAtLoss = 10 / UIManager.max_Y;
         host.Do("swipe", "climb 10", "hit 6", "wait 2", "click btn_continue", "wait 1");
-        List<GameObject> live = Game.Live(host);
+        List<GameObject> live = host.Live();
         Assert.DoesNotContain(live, o => o.name.ToInt("row") >= 6);
         // Rows 1 to 5 hold 6 friends, 4 enemies and 3 neutral obstacles; the continue adds 3 friends.
         Assert.Equal(new[] { 9, 4, 3 }, new[] { "Friend", "Enemy", "Neutral" }.Select(t => live.Count(o => o.CompareTag(t))));
         Assert.Equal(fillAtLoss, host.scene.ui.alreadyFilled, 3);
         host.Do("swipe", "hit 5", "wait 2");
-        Assert.True(Game.Open(host.scene.ui.panels.pnl_restart));
-        Assert.False(Game.Open(host.scene.ui.panels.pnl_continue));
+        Assert.True(Host.Open(host.scene.ui.panels.pnl_restart));
+        Assert.False(Host.Open(host.scene.ui.panels.pnl_continue));
     }
 
     [Fact]
@@ -164,12 +154,12 @@ public class RunTests
     {
         Host host = Game.Start();
         host.Do("swipe", "finish");
-        Assert.True(Game.Open(host.scene.ui.panels.pnl_gameEnd));
+        Assert.True(Host.Open(host.scene.ui.panels.pnl_gameEnd));
         string printed = Game.Output(() => host.Do("click pnl_gameEnd", "wait 1"));
         Assert.Contains("reported 1 under " + GPGSIds.event_1, printed);
         Assert.Equal("2", host.scene.level.levelNumber);
         Assert.Equal(LocalizationManager.Stage + 2, host.scene.ui.txts.txt_welcome.text);
-        Assert.False(Game.Open(host.scene.ui.panels.pnl_gameEnd));
+        Assert.False(Host.Open(host.scene.ui.panels.pnl_gameEnd));
     }
 }
 
@@ -195,7 +185,7 @@ public class ObstacleTests
     public void PassingLaserFlipsPassedRowsAndPlayerColour()
     {
         Host host = Game.Start();
-        Dictionary<GameObject, string> before = Game.Live(host).ToDictionary(o => o, o => o.tag);
+        Dictionary<GameObject, string> before = host.Live().ToDictionary(o => o, o => o.tag);
         host.Do("laser 4");
         foreach (KeyValuePair<GameObject, string> o in before)
         {
@@ -250,9 +240,9 @@ public class SettingsTests
     {
         Host host = Game.Start();
         host.Do("click btn_settings");
-        Assert.True(Game.Open(host.scene.ui.panels.pnl_settings));
+        Assert.True(Host.Open(host.scene.ui.panels.pnl_settings));
         host.Do("click btn_settings", "wait 1");
-        Assert.False(Game.Open(host.scene.ui.panels.pnl_settings));
+        Assert.False(Host.Open(host.scene.ui.panels.pnl_settings));
     }
 
     [Fact]
@@ -289,12 +279,12 @@ public class SettingsTests
         Host host = Game.Start();
         UIManager ui = host.scene.ui;
         host.Do("click btn_settings", "click btn_rateUs");
-        Assert.True(Game.Open(ui.panels.pnl_rate));
+        Assert.True(Host.Open(ui.panels.pnl_rate));
         host.Do("click btn_star2");
         Assert.True(ui.inps.inp_review.gameObject.activeSelf && ui.txts.txt_review.gameObject.activeSelf && ui.btns.btn_submit.gameObject.activeSelf);
         Assert.False(ui.txts.txt_rate.gameObject.activeSelf || ui.btns.btn_rate.gameObject.activeSelf);
         host.Do("click btn_closeRate", "wait 1");
-        Assert.False(Game.Open(ui.panels.pnl_rate));
+        Assert.False(Host.Open(ui.panels.pnl_rate));
     }
 
     [Fact]
