@@ -250,8 +250,8 @@ public class LevelGenerator : MonoBehaviour
 
     string[,] getTextData(string level)
     {
-        string path = GetLevelFromResources(level);
-        string[] lines = path.TrimSplit('\n');
+        string text = GetLevelFromResources(level);
+        string[] lines = text.TrimSplit('\n');
 
 
         int num_lines = lines.Length;
@@ -303,7 +303,7 @@ public class LevelGenerator : MonoBehaviour
         // of above the full level, so only the unfinished part is rebuilt.
         startPos_y += GameManager.isContinueUsed
             ? (gameOverLine + 2) * step
-            : (data_column_length) * step;
+            : data_column_length * step;
 
         placeFinishLine();
         AdjustPlatform();
@@ -325,7 +325,7 @@ public class LevelGenerator : MonoBehaviour
         if (!laserActive) colorSwapDif = 0;
 
         string sPattern = data[1, 0];
-        int fricColor = Random.Range(1, 4);
+        int enemyColor = Random.Range(1, 4);
 
         // gameOverLine is set from the level length on a fresh start, so this loop covers rows 1
         // to the last row; row 0 holds level settings and is never built as obstacles.
@@ -335,7 +335,7 @@ public class LevelGenerator : MonoBehaviour
             // the current level creates no out-of-range rows.
             if (!GameManager.isContinueUsed || j < data_column_length)
             {
-                CreateObstaclesOnALine(j, int.Parse(sPattern.Substring(1)), fricColor);
+                CreateObstaclesOnALine(j, int.Parse(sPattern.Substring(1)), enemyColor);
 
                 // Progress markers sit half a row above rows at a quarter, half and three quarters
                 // of the level. With 40 rows these are rows 10, 20 and 30, and row 10 takes the 75
@@ -636,7 +636,7 @@ public class LevelGenerator : MonoBehaviour
 
     private void setPlayerColor(string s)
     {
-        playerColorIndex = (colorSwapDif);
+        playerColorIndex = colorSwapDif;
         playerColor = themeColors[playerColorIndex];
         playerController.setColorAndShape(playerColor, playerColorIndex);
     }
