@@ -106,9 +106,9 @@ public class UIManager : MonoBehaviour
         Button[] buttons = pnl.GetComponentsInChildren<Button>(true);
         foreach (Button b in buttons)
             StartCoroutine(ActivateButton(b, isActive));
-        Slider[] slds = pnl.GetComponentsInChildren<Slider>(true);
-        foreach (Slider b in slds)
-            StartCoroutine(ActivateSlider(b, isActive));
+        Slider[] sliders = pnl.GetComponentsInChildren<Slider>(true);
+        foreach (Slider s in sliders)
+            StartCoroutine(ActivateSlider(s, isActive));
         Image[] images = pnl.GetComponentsInChildren<Image>(true);
         Image bg = pnl.GetComponent<Image>();
         foreach (Image img in images)
@@ -134,12 +134,12 @@ public class UIManager : MonoBehaviour
         // seconds.
         b.image.DOColor(color, 0.45f * Time.timeScale).OnComplete(() => { b.enabled &= isActive; });
     }
-    IEnumerator ActivateSlider(Slider b, bool isActive)
+    IEnumerator ActivateSlider(Slider s, bool isActive)
     {
-        b.interactable = isActive;
-        b.enabled |= isActive;
-        Color color = new Color(b.image.color.r, b.image.color.g, b.image.color.b, isActive ? 1 : 0);
-        b.image.DOColor(color, 0.45f * Time.timeScale).OnComplete(() => { b.enabled &= isActive; });
+        s.interactable = isActive;
+        s.enabled |= isActive;
+        Color color = new Color(s.image.color.r, s.image.color.g, s.image.color.b, isActive ? 1 : 0);
+        s.image.DOColor(color, 0.45f * Time.timeScale).OnComplete(() => { s.enabled &= isActive; });
         yield break;
     }
     IEnumerator ActivateImage(Image i, bool isActive, Image bg, float bg_a)
